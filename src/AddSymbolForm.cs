@@ -222,8 +222,9 @@ namespace StockInfo
 				return;
 			}
 			// The comparison uses the upper-cased input without trimming, so "msft" matches a
-			// listed "MSFT" but " MSFT" does not.
-			for(int i = 0; i < MainForm.SymbolsList.Count; i++)
+			// listed "MSFT" but " MSFT" does not. A read-only box (Properties) holds the item's
+			// own symbol and is not checked.
+			for(int i = 0; !textBoxSymbol.ReadOnly && i < MainForm.SymbolsList.Count; i++)
 			{
 				MainForm.SymbolInfo oSymbolInfo = (MainForm.SymbolInfo)MainForm.SymbolsList[i];
 				if(textBoxSymbol.Text.ToUpper() == oSymbolInfo.Symbol)

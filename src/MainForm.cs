@@ -212,7 +212,7 @@ namespace StockInfo
 			this.menuItemTools.MenuItems.Add(this.menuItemAddSymbol);
 			this.menuItemTools.MenuItems.Add(this.menuItemRefresh);
 			this.menuItemTools.Text = "Tools";
-			this.menuItemTools.Click += new System.EventHandler(this.menuItemTools_Click);
+			this.menuItemTools.Popup += new System.EventHandler(this.menuItemTools_Click);
 			// 
 			// menuItemMainProperties
 			// 
@@ -585,6 +585,8 @@ namespace StockInfo
 					//	Initialize form fields with current item values:
 					SymbolInfo si = (SymbolInfo)SymbolsList[listViewInfo.FocusedItem.Index];
 					AddForm.textBoxSymbol.Text = si.Symbol;
+					// Properties never renames a symbol, so its box is read-only.
+					AddForm.textBoxSymbol.ReadOnly = true;
 					AddForm.numericUpDownCount.Value = si.Count;
 					if (si.LastTrade != 0) 
 					{
@@ -673,7 +675,7 @@ namespace StockInfo
 
 		private void LoadSymbols()
 		{
-			string FileName =	System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\symbols.txt";
+			string FileName =	System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\symbols.txt";
 			FileInfo FI = new FileInfo(FileName);
 			if (FI.Exists) 
 			{
@@ -732,7 +734,7 @@ namespace StockInfo
 
 		private void SaveSymbols()
 		{
-			string filename =	System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\symbols.txt";
+			string filename =	System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\symbols.txt";
 			string s = "";
 			using (StreamWriter sw = new StreamWriter(filename))
 			{
@@ -923,7 +925,21 @@ namespace StockInfo
 
         public bool GetCodeIn()
 		{
-			return this.GetCodeIn(this.CodeIn);
+			return GetCodeIn(this.CodeIn);
+		}
+
+		/// <summary>
+		/// A registration code is valid when it has nine characters and its last three are the sum
+		/// of the character codes of the first six, modulo 1000, as three digits.
+		/// </summary>
+		public static bool GetCodeIn(string Code)
+		{
+			if (Code == null || Code.Length != 9)
+				return false;
+			int Sum = 0;
+			for (int i=0; i<6; i++)
+				Sum += Code[i];
+			return Code.Substring(6) == (Sum % 1000).ToString("000");
 		}
 
 		/// <summary>
@@ -944,7 +960,7 @@ namespace StockInfo
 			this.Height = Screen.PrimaryScreen.WorkingArea.Height;
 			// Settings load before symbols, so saved column widths are in place, and FirstDay is
 			// known before any refresh.
-			LoadSettings(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\sisettings.xml");
+			LoadSettings(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\sisettings.xml");
 			LoadSymbols();
 			//	Then recalculate the portfolio total
 			RecalcPortfolio();
@@ -956,7 +972,7 @@ namespace StockInfo
 		{
 			// Settings and symbols are saved only through this menu item; closing the form any
 			// other way does not save them.
-			SaveSettings(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\sisettings.xml");
+			SaveSettings(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\sisettings.xml");
 			SaveSymbols();
 			Application.Exit();
 		}
@@ -964,17 +980,18 @@ namespace StockInfo
 		private void MainForm_Resize(object sender, System.EventArgs e)
 		{
 			labelTotal.Left = 5;
-			labelTotal.Top = this.Height - labelTotal.Height - 5;
+			labelTotal.Top = this.ClientSize.Height - labelTotal.Height - 5;
 			// The value label fills the width left after the "Total:" label, margins and status
 			// icon.
-			labelTotalValue.Width = this.Width - labelTotal.Width - 10  - pictureBoxStatus.Width;
-			labelTotalValue.Left = this.Width - labelTotalValue.Width - 5;
+			labelTotalValue.Width = this.ClientSize.Width - labelTotal.Width - 10  - pictureBoxStatus.Width;
+			labelTotalValue.Left = this.ClientSize.Width - labelTotalValue.Width - 5;
 			labelTotalValue.Top = labelTotal.Top;
+			pictureBoxStatus.Top = labelTotal.Top;
 			listViewInfo.Left = 2;
-			listViewInfo.Width = this.Width - 4;
-			listViewInfo.Top = 2;
+			listViewInfo.Width = this.ClientSize.Width - 4;
+			listViewInfo.Top = toolBar.Bottom + 2;
 			// The list stops above the total row, with a 15-pixel gap.
-			listViewInfo.Height = this.Height - listViewInfo.Top - labelTotal.Height - 15;
+			listViewInfo.Height = this.ClientSize.Height - listViewInfo.Top - labelTotal.Height - 15;
 		}
 
 		private void menuItemRefresh_Click(object sender, System.EventArgs e)
@@ -1038,7 +1055,7 @@ namespace StockInfo
 		{
 			using (AboutForm AboutForm = new AboutForm())
 			{
-				if (this.GetCodeIn(this.CodeIn))
+				if (GetCodeIn(this.CodeIn))
 				{
 					AboutForm.panelReg.Visible = false;
 					AboutForm.labelReg.Text = "This copy is registered. Thank you!";
@@ -1053,7 +1070,7 @@ namespace StockInfo
 				AboutForm.ShowDialog();
 				// A new code is kept only when it passes GetCodeIn; otherwise the previous code
 				// stays.
-				if (this.GetCodeIn(AboutForm.CodeIn))
+				if (GetCodeIn(AboutForm.CodeIn))
 				{
 					this.CodeIn = AboutForm.CodeIn;
 				}
