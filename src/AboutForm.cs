@@ -93,17 +93,17 @@ namespace StockInfo
 			this.textBoxCode3.Location = new System.Drawing.Point(195, 5);
 			this.textBoxCode3.Size = new System.Drawing.Size(35, 22);
 			this.textBoxCode3.Text = "";
-			this.textBoxCode3.GotFocus += new System.EventHandler(this.textBoxName_GotFocus);
+			this.textBoxCode3.GotFocus += new System.EventHandler(this.textBoxCode_GotFocus);
 			this.textBoxCode3.TextChanged += new System.EventHandler(this.textBoxCode3_TextChanged);
 			this.textBoxCode2.Location = new System.Drawing.Point(155, 5);
 			this.textBoxCode2.Size = new System.Drawing.Size(35, 22);
 			this.textBoxCode2.Text = "";
-			this.textBoxCode2.GotFocus += new System.EventHandler(this.textBoxName_GotFocus);
+			this.textBoxCode2.GotFocus += new System.EventHandler(this.textBoxCode_GotFocus);
 			this.textBoxCode2.TextChanged += new System.EventHandler(this.textBoxCode2_TextChanged);
 			this.textBoxCode1.Location = new System.Drawing.Point(115, 5);
 			this.textBoxCode1.Size = new System.Drawing.Size(35, 22);
 			this.textBoxCode1.Text = "";
-			this.textBoxCode1.GotFocus += new System.EventHandler(this.textBoxName_GotFocus);
+			this.textBoxCode1.GotFocus += new System.EventHandler(this.textBoxCode_GotFocus);
 			this.textBoxCode1.TextChanged += new System.EventHandler(this.textBoxCode1_TextChanged);
 			this.labelRegCode.Location = new System.Drawing.Point(5, 5);
 			this.labelRegCode.Size = new System.Drawing.Size(105, 20);
@@ -129,7 +129,7 @@ namespace StockInfo
 		/// All three code boxes share this handler, so the soft keyboard opens for whichever one
 		/// gets focus.
 		/// </summary>
-		private void textBoxName_GotFocus(object sender, System.EventArgs e)
+		private void textBoxCode_GotFocus(object sender, System.EventArgs e)
 		{
 			inputPanel.Enabled = true;		
 		}

@@ -212,7 +212,7 @@ namespace StockInfo
 			this.menuItemTools.MenuItems.Add(this.menuItemAddSymbol);
 			this.menuItemTools.MenuItems.Add(this.menuItemRefresh);
 			this.menuItemTools.Text = "Tools";
-			this.menuItemTools.Popup += new System.EventHandler(this.menuItemTools_Click);
+			this.menuItemTools.Popup += new System.EventHandler(this.menuItemTools_Popup);
 			// 
 			// menuItemMainProperties
 			// 
@@ -410,13 +410,13 @@ namespace StockInfo
 				if (listViewInfo.Items[i].SubItems[2].Text != "" && listViewInfo.Items[i].SubItems[1].Text != "")
 					Total += Convert.ToDecimal(listViewInfo.Items[i].SubItems[1].Text) * Convert.ToDecimal(listViewInfo.Items[i].SubItems[2].Text);
 			}
-			decimal NewTotal = 0;
+			decimal PreviousTotal = 0;
 			// The label still holds the previous total in the current culture's "n" format, which
 			// is compared with the new total to choose the up or down icon. On the first call it
 			// is empty, so no icon is set.
 			if (labelTotalValue.Text != "")
 			{
-				NewTotal = Convert.ToDecimal(labelTotalValue.Text);
+				PreviousTotal = Convert.ToDecimal(labelTotalValue.Text);
 				// With no icon, the label moves back to the left edge and the picture box sits
 				// after it; otherwise the icon takes the left edge and the label shifts right.
 				if (Total == 0)
@@ -425,13 +425,13 @@ namespace StockInfo
 					labelTotal.Left = 5;
 					pictureBoxStatus.Left = labelTotal.Width + 10;
 				}
-				else if (Total > NewTotal)
+				else if (Total > PreviousTotal)
 				{
 					pictureBoxStatus.Image = imageListStatus.Images[0];
 					pictureBoxStatus.Left = 5;
 					labelTotal.Left = 26;
 				}
-				else if(Total < NewTotal)
+				else if(Total < PreviousTotal)
 				{
 					pictureBoxStatus.Image = imageListStatus.Images[1];
 					pictureBoxStatus.Left = 5;
@@ -1077,7 +1077,7 @@ namespace StockInfo
 			}
 		}
 
-		private void menuItemTools_Click(object sender, System.EventArgs e)
+		private void menuItemTools_Popup(object sender, System.EventArgs e)
 		{
 			menuItemMainProperties.Enabled = listViewInfo.FocusedItem != null;
 			menuItemMainHistory.Enabled = listViewInfo.FocusedItem != null && listViewInfo.FocusedItem.ImageIndex != 2;
