@@ -90,11 +90,11 @@ namespace StockInfo
 		{
 			public HistoryInfo(int DefaultInterval, int Column0, int Column1, int Column2, int Column3)
 			{
-				if (DefaultInterval != 0) this.DefaultInterval = DefaultInterval; else this.DefaultInterval = 0;
-				if (Column0 != 0) this.Column0 = Column0; else this.Column0 = 0;
-				if (Column1 != 0) this.Column1 = Column1; else this.Column1 = 0;
-				if (Column2 != 0) this.Column2 = Column2; else this.Column2 = 0;
-				if (Column3 != 0) this.Column3 = Column3; else this.Column3 = 0;
+				this.DefaultInterval = DefaultInterval;
+				this.Column0 = Column0;
+				this.Column1 = Column1;
+				this.Column2 = Column2;
+				this.Column3 = Column3;
 			}
 
 			public int DefaultInterval; 
@@ -508,12 +508,8 @@ namespace StockInfo
 								// and the Split then throws.
 								for (int i=iSkip; i<NextSkip; i++)
 								{
-									string strLine;
-									strLine = sr.ReadLine();
-									string[] CSVFields = new string[9];
-									string spliter = ",";
-									char[] delimiter = spliter.ToCharArray();
-									CSVFields = strLine.Split(delimiter);
+									string strLine = sr.ReadLine();
+									string[] CSVFields = strLine.Split(',');
 									// A last trade of "0.00" is treated as an unknown symbol and
 									// marked with image 2. That mark later excludes the symbol
 									// from saving and disables History for it.
@@ -602,7 +598,7 @@ namespace StockInfo
 						// separators but no decimals without changing the shared culture.
 						NumFormatInfo.NumberDecimalDigits = 0;
 						AddForm.labelVolumeValue.Text = si.Volume.ToString("n", NumFormatInfo);
-						AddForm.labelTotalValue.Text = ((int)si.Count * si.LastTrade).ToString("n");
+						AddForm.labelTotalValue.Text = (si.Count * si.LastTrade).ToString("n");
 					}
 				}
 				else
@@ -694,10 +690,7 @@ namespace StockInfo
 								curCulture = curLine.Substring(8, curLine.Length-8);
 							else
 							{
-								string[] CSVFields = new string[9];
-								string spliter = "|";
-								char[] delimiter = spliter.ToCharArray();
-								CSVFields = curLine.Split(delimiter);
+								string[] CSVFields = curLine.Split('|');
 								SymbolInfo sInfo;
 								// Stored values are written with the culture's own formatting, so
 								// they are trusted only when the saved culture matches the current
@@ -705,8 +698,7 @@ namespace StockInfo
 								// fields are reset.
 								if (curCulture == System.Globalization.CultureInfo.CurrentCulture.EnglishName)
 								{
-									DateTime TempDate = Convert.ToDateTime(CSVFields[3]);
-									sInfo = new SymbolInfo(CSVFields[0], Convert.ToInt32(CSVFields[1]), Convert.ToDecimal(CSVFields[2]), TempDate, 
+									sInfo = new SymbolInfo(CSVFields[0], Convert.ToInt32(CSVFields[1]), Convert.ToDecimal(CSVFields[2]), Convert.ToDateTime(CSVFields[3]), 
 										Convert.ToDecimal(CSVFields[4]), Convert.ToDecimal(CSVFields[5]), Convert.ToDecimal(CSVFields[6]),
 										Convert.ToDecimal(CSVFields[7]), Convert.ToInt32(CSVFields[8]));
 								}
@@ -852,8 +844,7 @@ namespace StockInfo
 						for (int i=0; i<TextReader.AttributeCount; i++)
 						{
 							TextReader.MoveToAttribute(i);
-							string s3 = TextReader.Name;
-							switch (s3)
+							switch (TextReader.Name)
 							{
 							case "Column0":
 								// Values are parsed as Int16, so a width above 32767 or
