@@ -288,7 +288,7 @@ namespace StockInfo
 			// 
 			this.columnHeaderChange.Text = "+/-";
 			this.columnHeaderChange.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this.columnHeaderChange.Width = D_NO;
+			this.columnHeaderChange.Width = 30;
 			// 
 			// columnHeaderVolume
 			// 
